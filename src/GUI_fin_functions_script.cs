@@ -81,13 +81,13 @@ public class GUI_fin_functions_script : MonoBehaviour
         // they are removed before the race is rerun. Otherwise they would be counted twice.
         if (menuChampionnat.activeSelf)
         {
-            for (int i = 0; i < Singleton<game_manager_script>.Instance.truckArray.Count; i++)
+            for (int i = 0; i < Singleton<scene_manager_script>.Instance.truckTab.Count; i++)
             {
-                truckClass tc = Singleton<game_manager_script>.Instance.truckArray[i];
+                truckClass tc = Singleton<scene_manager_script>.Instance.truckTab[i];
                 int t = tc.points;
                 tc.totalPoints -= t;
-                // Writes by index i of game_manager's truckArray, so that list must share its
-                // order with playersPts.
+                // Writes by index i of scene_manager's truckTab, which shares its order with
+                // playersPts.
                 Singleton<scene_manager_script>.Instance.playersPts[i] = tc.totalPoints;
             }
         }
@@ -192,8 +192,7 @@ public class GUI_fin_functions_script : MonoBehaviour
                 Singleton<scene_manager_script>.Instance.playersPts[i] = tc.totalPoints;
             }
 
-            // setTabPerPoint empties the list it receives, so truckTab is left empty after this
-            // call.
+            // setTabPerPoint sorts a copy, so truckTab keeps its order for a restart.
             tabP = setTabPerPoint(Singleton<scene_manager_script>.Instance.truckTab);
             fillTab2(tabP);
             selectRank(getRank(tabP));
@@ -359,14 +358,13 @@ public class GUI_fin_functions_script : MonoBehaviour
     }
 
     /// <summary>
-    /// Selection sort by descending totalPoints. temp is the same list object as tab, so the
-    /// caller's list is emptied as entries are moved into fin.
+    /// Selection sort by descending totalPoints on a copy, so the caller's list is left untouched.
     /// </summary>
     List<truckClass> setTabPerPoint(List<truckClass> tab)
     {
         int n, k, l;
         truckClass tc;
-        List<truckClass> temp = tab;
+        List<truckClass> temp = new List<truckClass>(tab);
         List<truckClass> fin = new List<truckClass>();
         l = temp.Count;
         for (int i = 0; i < l; i++)

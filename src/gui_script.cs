@@ -128,7 +128,7 @@ public class gui_script : Singleton<gui_script>
            
             // Maps speed to the gauge clip position; for example, speed 155 gives 1 − 0.15 = 0.85.
             // Speeds below about 23 give a negative position.
-            packed.SetClipPosition((Singleton<game_manager_script>.Instance.vitesse/155) - 0.15f);
+            packed.SetClipPosition((Singleton<game_manager_script>.Instance.vitesse/155f) - 0.15f);
 		
             SN_textfield.text = Singleton<game_manager_script>.Instance.vitesse.ToString();
             milliSec = (int)Mathf.Floor((Singleton<game_manager_script>.Instance.timer - Mathf.Floor(Singleton<game_manager_script>.Instance.timer)) * 1000);
