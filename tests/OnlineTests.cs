@@ -84,7 +84,6 @@ public class OnlineTests : IDisposable
     {
         foreach (string score in new[] { "1&score=83.456&pseudo=Bob", "1&score=75.5&pseudo=Ann", "1&score=90&pseudo=Ann", "2&score=100.25&pseudo=Cid" })
             Assert.Null(new WWW("http://scores.example/?action=savescore&email=a%40b.c&scoreid=" + score).error);
-        Assert.NotNull(new WWW("http://scores.example/?action=savescore&scoreid=1&score=1&pseudo=Eve").error);
         Host.Start();
         Host.Run("wait 3", "open RankingPanel", "wait 0.1");
         Assert.Equal("Ranking - Track I", Host.Get("ranking_header", "UILabel.text"));

@@ -154,8 +154,9 @@ public class RaceTests
             last = seconds;
         }
         int place = Singleton<scene_manager_script>.Instance.pos;
+        Assert.Single(Regex.Matches(shown, "label selected"));
         Assert.Contains("label selected" + place + ": ", shown);
-        Assert.Equal("Ann", Host.Get("row" + place + "_name", "UILabel.text"));
+        Assert.Contains("_name: Ann", shown);
         Host.Run("click GUI_fin restart true", "wait 1");
         Assert.Contains("scenes: race", Host.Scene());
         Host.ToResults();

@@ -15,7 +15,7 @@ namespace UnityEngine
         public static float deltaTime => timeScale / 60f;
     }
 
-    public enum KeyCode { None, Return, Escape, Space, Menu, UpArrow, DownArrow, RightArrow, LeftArrow, P, V }
+    public enum KeyCode { None, Escape, Space, Menu, P, V }
 
     public static class Input
     {
@@ -27,9 +27,9 @@ namespace UnityEngine
         public static Vector3 mousePosition => EngineHost.mousePosition;
     }
 
-    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, WebGLPlayer, IPhonePlayer, Android }
+    public enum RuntimePlatform { WindowsPlayer, IPhonePlayer, Android }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
