@@ -39,12 +39,11 @@ public class Vehicle : MonoBehaviour {
 		steer = InputManagerIphone.Instance.steer;
 		throttle = InputManagerIphone.Instance.throttle;
 
-		game_manager_script gm = Singleton<game_manager_script>.Instance;
-		if(gm.raceInit || gm.pause_bool)
+		if(holdStill(body))
 		{
-			body.velocity = Vector3.zero;
 			return;
 		}
+		game_manager_script gm = Singleton<game_manager_script>.Instance;
 		if(!racing)
 		{
 			// First frame of the race: the timers start with lap 1.
@@ -100,6 +99,20 @@ public class Vehicle : MonoBehaviour {
 			Singleton<scene_manager_script>.Instance.pos = gm.pos;
 			Singleton<scene_manager_script>.Instance.score = truckClassReference.totalTime;
 		}
+	}
+
+	/// <summary>
+	/// Holds a truck still during the countdown and the pause; true while it is held.
+	/// </summary>
+	public static bool holdStill(Rigidbody body)
+	{
+		game_manager_script gm = Singleton<game_manager_script>.Instance;
+		if(!gm.raceInit && !gm.pause_bool)
+		{
+			return false;
+		}
+		body.velocity = Vector3.zero;
+		return true;
 	}
 
 	/// <summary>

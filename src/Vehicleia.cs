@@ -22,12 +22,11 @@ public class Vehicleia : MonoBehaviour {
 	}
 
 	void Update () {
-		game_manager_script gm = Singleton<game_manager_script>.Instance;
-		if(gm.raceInit || gm.pause_bool)
+		if(Vehicle.holdStill(body))
 		{
-			body.velocity = Vector3.zero;
 			return;
 		}
+		game_manager_script gm = Singleton<game_manager_script>.Instance;
 		if(!racing)
 		{
 			racing = true;

@@ -49,11 +49,11 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            GameObject copy = EngineHost.Clone(original as GameObject ?? ((Component)(Object)original).gameObject, null);
+            GameObject copy = EngineHost.Clone((GameObject)(Object)original, null);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             foreach (GameObject g in copy.Hierarchy()) g.Wake();
-            return original is GameObject ? (T)(Object)copy : (T)(Object)copy.GetComponent(original.GetType());
+            return (T)(Object)copy;
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -121,12 +121,6 @@ namespace UnityEngine
             List<T> found = new List<T>();
             foreach (Component c in components) if (c is T t) found.Add(t);
             return found.ToArray();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
-            return null;
         }
 
         public void SetActive(bool value)
