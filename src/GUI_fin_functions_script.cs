@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// End-of-race screen: ranks the finishers by total time, and in championship mode (gameMode 3) by
@@ -196,15 +197,6 @@ public class GUI_fin_functions_script : MonoBehaviour
             tabP = setTabPerPoint(Singleton<scene_manager_script>.Instance.truckTab);
             fillTab2(tabP);
             selectRank(getRank(tabP));
-
-            // The championship runs three tracks. On tracks 1 and 2 this reloads at once, so the
-            // standings shown above appear only briefly, unless the reload is deferred. On track 3
-            // the screen stays put.
-            if (Singleton<scene_manager_script>.Instance.champTrack != 3)
-            {
-                Singleton<scene_manager_script>.Instance.champTrack += 1;
-                Singleton<scene_manager_script>.Instance.restart();
-            }
         }
         else
             home(true);
@@ -286,8 +278,8 @@ public class GUI_fin_functions_script : MonoBehaviour
         else
             urlBase = "http://scores.example/game/apis/apitruck.php?action=savescore&email=";
         // The email and player name are URL-escaped. The track id and the score go into the query
-        // as they are.
-        WWW download = new WWW(urlBase + WWW.EscapeURL(PlayerPrefs.GetString("email")) + "&scoreid=" + Singleton<scene_manager_script>.Instance.track + "&score=" + Singleton<scene_manager_script>.Instance.score + "&pseudo=" + WWW.EscapeURL(Singleton<scene_manager_script>.Instance.player_name));
+        // as they are, the score with a dot decimal.
+        WWW download = new WWW(urlBase + WWW.EscapeURL(PlayerPrefs.GetString("email")) + "&scoreid=" + Singleton<scene_manager_script>.Instance.track + "&score=" + Singleton<scene_manager_script>.Instance.score.ToString(CultureInfo.InvariantCulture) + "&pseudo=" + WWW.EscapeURL(Singleton<scene_manager_script>.Instance.player_name));
         yield return download;
 
         if (download.error != null)

@@ -75,8 +75,8 @@ public class InputManagerIphone : Singleton<InputManagerIphone>
 		float deadArea =Mathf.Lerp(1-Singleton<scene_manager_script>.Instance.sensitivity, 0.5f,0.9f);
 		
 		
-		// This condition is true for every value, so the clamp branch always runs.
-		if(accelX<0.5 || accelX>0.05)
+		// A tilt within ±0.05 is a dead zone and gives no steer.
+		if(accelX<-0.05 || accelX>0.05)
 		{
 			steer = Mathf.Clamp(accelX,-deadArea, deadArea) * (1/deadArea);
 		}

@@ -3,6 +3,7 @@ using System.Collections;
 using Holoville.HOTween;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 
 
@@ -35,14 +36,14 @@ public class SN_UI_RankingListCreator : MonoBehaviour {
 	
 	string result = string.Empty;
 	
-	string[] rankName1;
-	string[] rankScore1;
+	string[] rankName1 = new string[0];
+	string[] rankScore1 = new string[0];
 	
-	string[] rankName2;
-	string[] rankScore2;
+	string[] rankName2 = new string[0];
+	string[] rankScore2 = new string[0];
 	
-	string[] rankName3;
-	string[] rankScore3;
+	string[] rankName3 = new string[0];
+	string[] rankScore3 = new string[0];
 	
 	void Start()
 	{
@@ -104,8 +105,8 @@ public class SN_UI_RankingListCreator : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Needs loadRankings to have filled the rank arrays first; if the buttons are pressed before a
-	/// load succeeds, the arrays are null and reading Length throws.
+	/// Shows the rank arrays that loadRankings filled; before a load succeeds they are empty and
+	/// every row is hidden.
 	/// </summary>
 	void populateList()
 	{
@@ -153,9 +154,8 @@ public class SN_UI_RankingListCreator : MonoBehaviour {
 					if(counter <= rankName1.Length-1)
 					{
 						rankingItemScript.playerNameLabel.text = rankName1[counter];
-						// float.Parse uses the current culture, so a score with a dot decimal may
-						// fail to parse on comma-decimal systems.
-						rankingItemScript.playerScoreLabel.text =convertToDisplayTime(float.Parse(rankScore1[counter]));
+						// Scores come with a dot decimal, whatever the device's culture.
+						rankingItemScript.playerScoreLabel.text =convertToDisplayTime(float.Parse(rankScore1[counter], CultureInfo.InvariantCulture));
 					}
 					else
 					{ 
@@ -168,7 +168,7 @@ public class SN_UI_RankingListCreator : MonoBehaviour {
 					if(counter <= rankName2.Length-1)
 					{
 						rankingItemScript.playerNameLabel.text = rankName2[counter];
-						rankingItemScript.playerScoreLabel.text = convertToDisplayTime(float.Parse(rankScore2[counter]));
+						rankingItemScript.playerScoreLabel.text = convertToDisplayTime(float.Parse(rankScore2[counter], CultureInfo.InvariantCulture));
 						
 					}
 					else
@@ -182,7 +182,7 @@ public class SN_UI_RankingListCreator : MonoBehaviour {
 					if(counter <= rankName3.Length-1)
 					{
 						rankingItemScript.playerNameLabel.text = rankName3[counter];
-						rankingItemScript.playerScoreLabel.text = convertToDisplayTime(float.Parse(rankScore3[counter]));
+						rankingItemScript.playerScoreLabel.text = convertToDisplayTime(float.Parse(rankScore3[counter], CultureInfo.InvariantCulture));
 						
 					}
 					else
@@ -255,6 +255,7 @@ public class SN_UI_RankingListCreator : MonoBehaviour {
 	{
 		bool breaking = false;
 		labelLoading.text = "Loading ...";
+		labelLoading.gameObject.SetActive(true);
 		
 		// With no network the coroutine ends at once and "Loading ..." stays on screen.
 		if(Application.internetReachability == NetworkReachability.NotReachable)

@@ -255,9 +255,8 @@ public class game_manager_script : Singleton<game_manager_script>
 		        		// time.
 		        		float endTime = startTime + camPoint.processTime;
 					
-					// This call only creates the enumerator and is not started, so the fade does
-					// not run here.
-					fadeOut();
+					// Fades the black screen out over the start of each flyover.
+					StartCoroutine(fadeOut());
 					while (Time.time < endTime)
 		        		{
 						if(!endPreview)
@@ -583,13 +582,12 @@ public class game_manager_script : Singleton<game_manager_script>
 		
 	 
 		pause_bool = true;
+		Time.timeScale = 0;
 		
 		if(soundsArray==null)
 		{
 			return;	
 		}
-		// With no sound list the method returns before Time.timeScale is set, so the game keeps
-		// running.
 		if(soundsArray.Length == 0)
 		{
 			return;	
@@ -608,8 +606,6 @@ public class game_manager_script : Singleton<game_manager_script>
 				}
 			}
 		}
-		
-		Time.timeScale = 0;
 	}
 	
 	public void pauseOff()

@@ -79,8 +79,7 @@ public class gui_script : Singleton<gui_script>
         med3.SetActive(false);
         LBL.SetActive(false);
 
-        // pixelInset returns a copy, so calling Set on it leaves the texture unchanged.
-        loadingScreen.GetComponent<GUITexture>().pixelInset.Set(-(Screen.width/2), -(Screen.height / 2), Screen.width,Screen.height);
+        loadingScreen.GetComponent<GUITexture>().pixelInset = new Rect(-(Screen.width/2), -(Screen.height / 2), Screen.width,Screen.height);
 
 		scpt = GameObject.Find("game_manager");
 		

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,14 +8,21 @@ using Xunit;
 public class OnlineTests : IDisposable
 {
     ScoreServer server = new ScoreServer(0);
+    CultureInfo culture = CultureInfo.CurrentCulture;
     static scene_manager_script Manager => Singleton<scene_manager_script>.Instance;
 
-    public OnlineTests() { Environment.SetEnvironmentVariable("WWW_PROXY", "http://127.0.0.1:" + server.Port); }
+    // The device writes numbers with a decimal comma; the server's scores have a dot.
+    public OnlineTests()
+    {
+        Environment.SetEnvironmentVariable("WWW_PROXY", "http://127.0.0.1:" + server.Port);
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+    }
 
     public void Dispose()
     {
         server.Stop();
         Environment.SetEnvironmentVariable("WWW_PROXY", null);
+        CultureInfo.CurrentCulture = culture;
     }
 
     [Fact]
@@ -30,10 +38,11 @@ public class OnlineTests : IDisposable
             List<truckClass> byTime = trucks.OrderBy(t => t.totalTime).ToList();
             before = (int[])points.Clone();
             for (int i = 0; i < 6; i++) points[i] += reward[byTime.IndexOf(trucks[i])];
-            Host.Run("click GUI_fin next true", "wait 1", "press Space");
+            Host.Run("click GUI_fin next true", "wait 1");
             Assert.Equal(points, Manager.playersPts);
+            Assert.Contains("scenes: GUI_fin 1", Host.Scene());
+            if (track < 3) Host.Run("click GUI_fin next2 true", "wait 1", "press Space");
         }
-        Assert.Contains("scenes: GUI_fin 1", Host.Scene());
         List<int> standings = new List<int>();
         for (int row = 1; row <= 6; row++) standings.Add(int.Parse(Host.Get("row" + row + "_best", "UILabel.text")));
         Assert.Equal(points.OrderByDescending(p => p), standings);
@@ -75,7 +84,7 @@ public class OnlineTests : IDisposable
         Host.Run("click GUI_fin validMail", "wait 0.1");
         Assert.Equal("score successfully sent.", Host.Get("log", "UILabel.text"));
         Assert.False(GameObject.Find("mail"));
-        Assert.Contains("<rank name=\"Ann\" score=\"" + Manager.score + "\"/>", new WWW("http://scores.example/?action=getranks").text);
+        Assert.Contains("<rank name=\"Ann\" score=\"" + Manager.score.ToString(CultureInfo.InvariantCulture) + "\"/>", new WWW("http://scores.example/?action=getranks").text);
         Host.NoErrors();
     }
 
@@ -85,7 +94,10 @@ public class OnlineTests : IDisposable
         foreach (string score in new[] { "1&score=83.456&pseudo=Bob", "1&score=75.5&pseudo=Ann", "1&score=90&pseudo=Ann", "2&score=100.25&pseudo=Cid" })
             Assert.Null(new WWW("http://scores.example/?action=savescore&email=a%40b.c&scoreid=" + score).error);
         Host.Start();
-        Host.Run("wait 3", "open RankingPanel", "wait 0.1");
+        Host.Run("wait 3", "device network off", "open RankingPanel", "click RankingPanel onRankingListRightButtonPressed");
+        Assert.Equal("Ranking - Track II", Host.Get("ranking_header", "UILabel.text"));
+        Assert.False(GameObject.Find("row1"));
+        Host.Run("close RankingPanel", "device network on", "open RankingPanel", "wait 0.1");
         Assert.Equal("Ranking - Track I", Host.Get("ranking_header", "UILabel.text"));
         Assert.Equal("Ann 1'15''500 Bob 1'23''456", Host.Get("row1_name", "UILabel.text") + " " + Host.Get("row1_score", "UILabel.text") + " " + Host.Get("row2_name", "UILabel.text") + " " + Host.Get("row2_score", "UILabel.text"));
         Assert.False(GameObject.Find("row3"));

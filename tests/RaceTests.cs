@@ -133,6 +133,8 @@ public class RaceTests
         Host.Race(2);
         Host.Run("drive on", "wait 20", "click GUI_inputs restart", "wait 1");
         Assert.Equal(0, Manager.lapNum);
+        Assert.Equal("False", Host.Get("fade_panel", "GUITexture.enabled"));
+        Assert.Equal("(-512, -384, 1024, 768)", Host.Get("gui_loading_screen", "GUITexture.pixelInset"));
         Assert.Contains("scenes: race", Host.Scene());
         Host.Run("click GUI_inputs exit", "wait 1");
         Assert.Contains("scenes: SN_GUI_mainMenu", Host.Scene());
