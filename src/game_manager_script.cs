@@ -486,10 +486,9 @@ public class game_manager_script : Singleton<game_manager_script>
 		
 		for(int i=1;i<matList.Length;i++)
 		{
-			Material value = matList[i];
 			if(matList[i] != playerMaterial && matList[i] != null)
 			{
-				tmpMatList.Add(value);
+				tmpMatList.Add(matList[i]);
 			}
 		}
 		
@@ -506,9 +505,8 @@ public class game_manager_script : Singleton<game_manager_script>
 		
 		for(int i =0;i<opposants.Length;i++)
 		{
-			opposant temp = opposants[i];
 			// tmpMatList must hold at least as many materials as opponents or this throws.
-			temp.colori = tmpMatList[i];
+			opposants[i].colori = tmpMatList[i];
 		}
 		
 		truckArray.Clear();
@@ -665,53 +663,52 @@ public class game_manager_script : Singleton<game_manager_script>
 			
 			for(int rank = 0;rank< truckArray.Count; rank++)
 			{
-				int max1 = -1;
-				int max2 = -1;
+				int leadLap = -1;
+				int leadPoint = -1;
 				// 1000 is the start for the smallest distance; a larger distance can still win
 				// through a higher curve point.
-				float max3 = 1000;
+				float leadDist = 1000;
 				
-				int maxT = -1;
+				int leader = -1;
 				
 				for(int i=0; i < array.Count; i++)
 				{
 					truckClass temp = array[i];
-					// max1 starts at -1, so the first truck always takes the lap branch and sets
+					// leadLap starts at -1, so the first truck always takes the lap branch and sets
 					// the leader.
-					if(temp.lap == max1)
+					if(temp.lap == leadLap)
 					{
-						max1 = temp.lap;
+						leadLap = temp.lap;
 						
-						if(temp.curvePoint > max2) 
+						if(temp.curvePoint > leadPoint) 
 						{
-							max2 = temp.curvePoint;
-							max3 = temp.curvePointDist;
-							maxT = i;
+							leadPoint = temp.curvePoint;
+							leadDist = temp.curvePointDist;
+							leader = i;
 						}
-						else if(temp.curvePoint == max2)
+						else if(temp.curvePoint == leadPoint)
 						{
-							if(temp.curvePointDist < max3)
+							if(temp.curvePointDist < leadDist)
 							{
-								max3 = temp.curvePointDist;
-								maxT = i;
+								leadDist = temp.curvePointDist;
+								leader = i;
 							}
 						}
 					}
-					else if(temp.lap > max1)
+					else if(temp.lap > leadLap)
 					{
-						max2 = temp.curvePoint;
-						max3 = temp.curvePointDist;
-						maxT = i;
+						leadPoint = temp.curvePoint;
+						leadDist = temp.curvePointDist;
+						leader = i;
 						
-						max1 = temp.lap;
+						leadLap = temp.lap;
 					}
 				}
 				
-				truckClass tmp1 = array[maxT];
-				tmp1.rank = rank + 1;
+				array[leader].rank = rank + 1;
 				
 				// The chosen truck is removed, so each rank pass picks the next best of the rest.
-				array.RemoveAt(maxT);
+				array.RemoveAt(leader);
 			}
 			
 			pos = playerTruckClass.rank;
@@ -725,8 +722,7 @@ public class game_manager_script : Singleton<game_manager_script>
 		// The trucks are passed by reference to the results scene through scene_manager.
 		foreach(truckClass c in this.truckArray)
 		{
-			truckClass d = c;
-			Singleton<scene_manager_script>.Instance.truckTab.Add(d);
+			Singleton<scene_manager_script>.Instance.truckTab.Add(c);
 		}
 		
 		Debug.Log("gotoMenuFin1 - "+Singleton<scene_manager_script>.Instance.truckTab.Count);
@@ -739,8 +735,7 @@ public class game_manager_script : Singleton<game_manager_script>
 		
 		foreach(truckClass c in this.truckArray)
 		{
-			truckClass d = c;
-			Singleton<scene_manager_script>.Instance.truckTab.Add(d);
+			Singleton<scene_manager_script>.Instance.truckTab.Add(c);
 		}
 		Debug.Log("gotoMenuFin2 - " + Singleton<scene_manager_script>.Instance.truckTab.Count);
 		SceneManager.LoadScene("GUI_fin 2");
@@ -752,8 +747,7 @@ public class game_manager_script : Singleton<game_manager_script>
 		
 		foreach(truckClass c in this.truckArray)
 		{
-			truckClass d = c;
-			Singleton<scene_manager_script>.Instance.truckTab.Add(d);
+			Singleton<scene_manager_script>.Instance.truckTab.Add(c);
 		}
 		Debug.Log("gotoMenuFinIpad - " + Singleton<scene_manager_script>.Instance.truckTab.Count);
 		SceneManager.LoadScene("GUI_fin Ipad");
@@ -773,7 +767,6 @@ public class game_manager_script : Singleton<game_manager_script>
 		
 		float t = 0;
         // The fade runs at twice the frame time, so it lasts about 0.5 s.
-        float tStart = Time.time + 2.0f;
         
         while (t < 1f)
         {
