@@ -42,7 +42,7 @@ public class CustomCursor : MonoBehaviour{
 		    // Asignar seleccionado si hay un objeto debajo del puntero, en precisamente UI (OnPress de NGUI)
 		if( UICamera.hoveredObject != null)
 		{
-			Seleccion = UICamera.hoveredObject.transform.gameObject;
+			Seleccion = UICamera.hoveredObject;
 		}
 		else
 		{

@@ -38,7 +38,7 @@ public class GUI_fin_functions_script : MonoBehaviour
 
     void Awake()
     {
-		musiqueSource.volume = 1 * Singleton<scene_manager_script>.Instance.volumeGeneral;
+		musiqueSource.volume = Singleton<scene_manager_script>.Instance.volumeGeneral;
 		Singleton<scene_manager_script>.Instance.playZik1();
 		
             if (msg != null)
@@ -62,7 +62,7 @@ public class GUI_fin_functions_script : MonoBehaviour
 	
 	
 	void Update(){
-		musiqueSource.volume = 1 * Singleton<scene_manager_script>.Instance.volumeGeneral;
+		musiqueSource.volume = Singleton<scene_manager_script>.Instance.volumeGeneral;
 	}
 
     public void home(bool check)
@@ -85,8 +85,7 @@ public class GUI_fin_functions_script : MonoBehaviour
             for (int i = 0; i < Singleton<scene_manager_script>.Instance.truckTab.Count; i++)
             {
                 truckClass tc = Singleton<scene_manager_script>.Instance.truckTab[i];
-                int t = tc.points;
-                tc.totalPoints -= t;
+                tc.totalPoints -= tc.points;
                 // Writes by index i of scene_manager's truckTab, which shares its order with
                 // playersPts.
                 Singleton<scene_manager_script>.Instance.playersPts[i] = tc.totalPoints;
@@ -188,8 +187,7 @@ public class GUI_fin_functions_script : MonoBehaviour
             for (int i = 0; i < Singleton<scene_manager_script>.Instance.truckTab.Count; i++)
             {
                 tc = Singleton<scene_manager_script>.Instance.truckTab[i];
-                int t = Singleton<scene_manager_script>.Instance.playersPts[i];
-                tc.totalPoints += t;
+                tc.totalPoints += Singleton<scene_manager_script>.Instance.playersPts[i];
                 Singleton<scene_manager_script>.Instance.playersPts[i] = tc.totalPoints;
             }
 
@@ -430,9 +428,9 @@ public class GUI_fin_functions_script : MonoBehaviour
         string s1 = string.Empty;
         string s2 = string.Empty;
         string s3 = string.Empty;
-        // Times of 3000 seconds or more, such as a sentinel for an unfinished driver, are shown as
+        // Times of Vehicle.unfinished (3000 seconds) or more, an unfinished driver's, are shown as
         // "---".
-        if (t < 3000)
+        if (t < Vehicle.unfinished)
         {
             // Example: t = 75.042 gives mill 42, minut 1 and sec 15, which displays as 01' 15''
             // 042. Float error can lower mill by one.
@@ -476,7 +474,7 @@ public class GUI_fin_functions_script : MonoBehaviour
         string s1 = string.Empty;
         string s2 = string.Empty;
         string s3 = string.Empty;
-        if (t < 3000)
+        if (t < Vehicle.unfinished)
         {
             mill = (int)Mathf.Floor((t - Mathf.Floor(t)) * 1000);
             minut = (int)Mathf.Floor((Mathf.Floor(t)) / 60);

@@ -64,10 +64,8 @@ public class InputManagerIphone : Singleton<InputManagerIphone>
       
       	if(keyboardSteeringInputRightNow) return;
 
-		float accelX = 0;
+		float accelX = Input.acceleration.x;
 		float dummy = 0;
-
-		accelX = Input.acceleration.x;
 
 
 		// Lerp with t = 0.9 keeps deadArea close to 0.5. For example, sensitivity 0.5 gives 0.5 +

@@ -233,9 +233,7 @@ public class SN_UI_RankingListCreator : MonoBehaviour {
 					}
 					
 					
-					string allText = string1 + "'" + string2 + "''" + string3;
-					
-					return allText;
+					return string1 + "'" + string2 + "''" + string3;
 	}
 	
 	void OnDisable()

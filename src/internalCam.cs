@@ -24,6 +24,6 @@ public class internalCam : MonoBehaviour {
 
 		// Tilts the view slightly against throttle and into the steer, on top of the copied
 		// heading.
-		transform.Rotate(-Vehicle.throttle * 1, Vehicle.steer* 0.5f, -Vehicle.steer*0.5f);
+		transform.Rotate(-Vehicle.throttle, Vehicle.steer* 0.5f, -Vehicle.steer*0.5f);
 	}
 }
