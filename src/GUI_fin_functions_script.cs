@@ -30,11 +30,11 @@ public class GUI_fin_functions_script : MonoBehaviour
 	public AudioSource musiqueSource;
 
     /// <summary>
-    /// tab1 holds the time ranking shown first; its order decides which rewardTab entry each truck
+    /// tabTime holds the time ranking shown first; its order decides which rewardTab entry each truck
     /// receives in next().
     /// </summary>
-    private List<truckClass> tab1 = new List<truckClass>();
-    private List<truckClass> tabP = new List<truckClass>();
+    private List<truckClass> tabTime = new List<truckClass>();
+    private List<truckClass> tabPoints = new List<truckClass>();
 
     void Awake()
     {
@@ -51,8 +51,8 @@ public class GUI_fin_functions_script : MonoBehaviour
         // Shows the highlight for the finishing position; selectRank(1) turns on tabSel[0] and
         // turns off every other entry.
         selectRank(Singleton<scene_manager_script>.Instance.pos);
-        tab1 = setTabPerTime(Singleton<scene_manager_script>.Instance.truckTab);
-        fillTab(tab1);
+        tabTime = setTabPerTime(Singleton<scene_manager_script>.Instance.truckTab);
+        fillTab(tabTime);
 
         PublishToWall();
         // The email panel always opens on arrival, prefilled with the address last stored in
@@ -141,7 +141,7 @@ public class GUI_fin_functions_script : MonoBehaviour
         // Both strings are built and never used, so this method has no visible effect besides the
         // lookups.
         string name = PlayerPrefs.GetString("Player Name") + " has made a race in Jalberex trucks Racing";
-        string txt = PlayerPrefs.GetString("Player Name") + " has completed the " + trk + " in " + transformInTime2(Singleton<scene_manager_script>.Instance.score) + " and finished in " + Singleton<scene_manager_script>.Instance.pos + posi + " position" + dif;
+        string txt = PlayerPrefs.GetString("Player Name") + " has completed the " + trk + " in " + transformInTimeUnits(Singleton<scene_manager_script>.Instance.score) + " and finished in " + Singleton<scene_manager_script>.Instance.pos + posi + " position" + dif;
     }
 
     void FBFeedShareCallback(Facebook.Unity.IShareResult result)
@@ -173,11 +173,11 @@ public class GUI_fin_functions_script : MonoBehaviour
             menuClassement.SetActive(false);
             menuMail.SetActive(false);
             truckClass tc;
-            // Index i doubles as the finishing place, so rewardTab needs at least tab1.Count
+            // Index i doubles as the finishing place, so rewardTab needs at least tabTime.Count
             // entries. For example, with rewardTab = {10,8,6,...} the fastest truck gets 10.
-            for (int i = 0; i < tab1.Count; i++)
+            for (int i = 0; i < tabTime.Count; i++)
             {
-                tc = tab1[i];
+                tc = tabTime[i];
                 tc.points = rewardTab[i];
                 tc.totalPoints += rewardTab[i];
             }
@@ -192,9 +192,9 @@ public class GUI_fin_functions_script : MonoBehaviour
             }
 
             // setTabPerPoint sorts a copy, so truckTab keeps its order for a restart.
-            tabP = setTabPerPoint(Singleton<scene_manager_script>.Instance.truckTab);
-            fillTab2(tabP);
-            selectRank(getRank(tabP));
+            tabPoints = setTabPerPoint(Singleton<scene_manager_script>.Instance.truckTab);
+            fillTabPoints(tabPoints);
+            selectRank(getRank(tabPoints));
         }
         else
             home(true);
@@ -395,7 +395,7 @@ public class GUI_fin_functions_script : MonoBehaviour
     /// <summary>
     /// Uses the same three-label layout: name, total points, then the points from this race.
     /// </summary>
-    void fillTab2(List<truckClass> tab)
+    void fillTabPoints(List<truckClass> tab)
     {
         int k = 0;
         foreach (truckClass tc in tab)
@@ -468,7 +468,7 @@ public class GUI_fin_functions_script : MonoBehaviour
         }
     }
 
-    string transformInTime2(float t)
+    string transformInTimeUnits(float t)
     {
         int mill, minut, sec;
         string s1 = string.Empty;
